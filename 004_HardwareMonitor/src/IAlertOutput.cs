@@ -1,0 +1,7 @@
+namespace HardwareMonitor
+{
+    public interface IAlertOutput
+    {
+        void SetAlertOutput(uint alertOutput);
+    }
+}

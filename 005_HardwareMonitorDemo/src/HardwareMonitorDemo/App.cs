@@ -1,0 +1,10 @@
+using System.Windows;
+
+using HardwareMonitor;
+
+namespace HardwareMonitorDemo
+{
+    public partial class App : Application
+    {
+    }
+}
