@@ -64,17 +64,17 @@ namespace GetDiskStatus
             Console.WriteLine(diskStatus.totalSizeInMegaBytes.ToString());
             Console.WriteLine(diskStatus.availableSizeInMegaBytes.ToString());
 
-            Console.WriteLine(diskStatus.partitionStatus0.totalUsageInPercentage.ToString());
-            Console.WriteLine(diskStatus.partitionStatus0.totalSizeInMegaBytes.ToString());
-            Console.WriteLine(diskStatus.partitionStatus0.availableSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[0].totalUsageInPercentage.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[0].totalSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[0].availableSizeInMegaBytes.ToString());
 
-            Console.WriteLine(diskStatus.partitionStatus1.totalUsageInPercentage.ToString());
-            Console.WriteLine(diskStatus.partitionStatus1.totalSizeInMegaBytes.ToString());
-            Console.WriteLine(diskStatus.partitionStatus1.availableSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[1].totalUsageInPercentage.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[1].totalSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[1].availableSizeInMegaBytes.ToString());
 
-            Console.WriteLine(diskStatus.partitionStatus2.totalUsageInPercentage.ToString());
-            Console.WriteLine(diskStatus.partitionStatus2.totalSizeInMegaBytes.ToString());
-            Console.WriteLine(diskStatus.partitionStatus2.availableSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[2].totalUsageInPercentage.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[2].totalSizeInMegaBytes.ToString());
+            Console.WriteLine(diskStatus.partitionStatus[2].availableSizeInMegaBytes.ToString());
         }
 
         public static void GetDiskInfo()
