@@ -11,7 +11,7 @@ namespace HardwareMonitor.Tests
 {
     public class ConfigFileTests
     {
-        static readonly string IniPath = AppDomain.CurrentDomain.BaseDirectory + "HardwareMonitor.ini";
+        static readonly string IniPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HardwareMonitor.ini");
 
         static T Numbered<T>(ref int next)
         {
@@ -62,7 +62,7 @@ namespace HardwareMonitor.Tests
         [Fact]
         public void SetupIniWriteKeepsOtherLinesAndReadGivesNullForWhatIsMissing()
         {
-            string path = AppDomain.CurrentDomain.BaseDirectory + "SetupIniTest.ini";
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SetupIniTest.ini");
             File.WriteAllText(path, "; comment\n[A]\nKey=1\nOther = two\n\n[B]\nKey=3\n");
             SetupIni setupIni = new SetupIni();
 

@@ -15,7 +15,7 @@ namespace HardwareMonitor
         /// </summary>
         public string IniReadValue(string section, string key, string fileName)
         {
-            string path = AppDomain.CurrentDomain.BaseDirectory + fileName;
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
             if (!File.Exists(path))
                 return null;
 
@@ -34,7 +34,7 @@ namespace HardwareMonitor
         /// </summary>
         public void IniWriteValue(string section, string key, string value, string fileName)
         {
-            string path = AppDomain.CurrentDomain.BaseDirectory + fileName;
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
             List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
             int insertAt;
             int index = FindKey(lines, section, key, out insertAt);
