@@ -21,6 +21,7 @@ namespace GetCpuStatus
 
             Console.WriteLine("Get CPU Usage from performance counter:");
             InitialiseCPUCounter();
+            GetCurrentCpuUsage();
 
             Console.WriteLine("Get CPU Usage from shared memory:");
 

@@ -146,7 +146,7 @@ namespace HardwareMonitor {
             sharedMemory = Win32.MapViewOfFile(hFile, 31, 0, 0, alertSettingSize);
 
             bytes = Marshal.AllocHGlobal(alertSettingSize);
-            Marshal.StructureToPtr(alertSetting, bytes, true);
+            Marshal.StructureToPtr(alertSetting, bytes, false);
             Win32.MemCopy(sharedMemory, bytes, (uint)alertSettingSize);
 
             Win32.UnmapViewOfFile(sharedMemory);
@@ -203,14 +203,21 @@ namespace HardwareMonitor {
             IntPtr[] sharedMemory = new IntPtr[numberOfDrives];
             int partitionStatusSize = Marshal.SizeOf(diskStatus.partitionStatus[0]);
 
+            diskStatus.totalSizeInMegaBytes = 0;
+            diskStatus.availableSizeInMegaBytes = 0;
+
             for (int driveIndex = 0; driveIndex < numberOfDrives; driveIndex++) {
                 hFile[driveIndex] = Win32.OpenFileMapping(31, false, string.Format(@"Global\HardwareMonitorDiskStatus{0}", driveIndex));
                 sharedMemory[driveIndex] = Win32.MapViewOfFile(hFile[driveIndex], 31, 0, 0, partitionStatusSize);
 
                 diskStatus.partitionStatus[driveIndex] = (MonitorItem.MXPARTITIONSTATUS)Marshal.PtrToStructure(sharedMemory[driveIndex], typeof(MonitorItem.MXPARTITIONSTATUS));
+                diskStatus.totalSizeInMegaBytes += diskStatus.partitionStatus[driveIndex].totalSizeInMegaBytes;
+                diskStatus.availableSizeInMegaBytes += diskStatus.partitionStatus[driveIndex].availableSizeInMegaBytes;
 
                 Win32.UnmapViewOfFile(sharedMemory[driveIndex]);
             }
+            diskStatus.totalUsageInPercentage = diskStatus.totalSizeInMegaBytes == 0 ? 0
+                : (int)((long)(diskStatus.totalSizeInMegaBytes - diskStatus.availableSizeInMegaBytes) * 100 / diskStatus.totalSizeInMegaBytes);
         }
         public static void GetNetworkStatusFromSharedMemory(ref MonitorItem.MXNETWORKSTATUS networkStatus) {
             int numberOfAdapter = 0;
