@@ -20,6 +20,7 @@ namespace HardwareMonitor.Tests
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + "\" " + arguments);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
+            info.EnvironmentVariables["HARDWARE_MONITOR_DEVICE_NAME"] = "DA-820";
             return Process.Start(info);
         }
 
@@ -77,6 +78,20 @@ namespace HardwareMonitor.Tests
 
             Assert.Equal((ulong.Parse(memTotal.Split(' ').Where(s => s.Length > 0).ElementAt(1)) * 1024).ToString(), lines[0]);
             Assert.Equal(new[] { "Memory total usage40", "Memory total size8192", "Memory available size4915" }, lines.Skip(2));
+        }
+
+        [Fact]
+        public void AlertExamplePrintsAnEntryPerItemAndSetsTheLocalRelay()
+        {
+            int drives = DriveInfo.GetDrives().Length;
+            int adapters = Directory.GetDirectories("/sys/class/net").Count(d => Directory.Exists(d + "/device"));
+
+            string[] lines = Run("AlertExample.exe");
+
+            Assert.Equal(new[] { "CPU Usage", "CPU Temperature", "Memory Usage" }
+                .Concat(Enumerable.Repeat("Disk Usage", drives)).Concat(Enumerable.Repeat("Network Connection", adapters))
+                .Concat(new[] { "Mainboard Temperature Alert", "Mainboard Power Alert" }), lines.Where(l => l.Contains(" | ")).Select(l => l.Substring(0, 28).Trim()));
+            Assert.Equal(new[] { "Relay of DA-820 set to 0", "Relay of DA-820 set to 1" }, lines.Where(l => l.StartsWith("Relay")));
         }
 
         [Fact]
