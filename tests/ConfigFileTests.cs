@@ -4,7 +4,7 @@ using System.Reflection;
 using HardwareMonitor;
 using Xunit;
 
-// The tests share the program folder's ini files, so they run one at a time.
+// The tests share the program folder's ini files and the shared-memory segments, so they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace HardwareMonitor.Tests

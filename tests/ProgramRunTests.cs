@@ -35,6 +35,8 @@ namespace HardwareMonitor.Tests
             }
         }
 
+        static readonly int PhysicalAdapters = Directory.GetDirectories("/sys/class/net").Count(d => Directory.Exists(d + "/device"));
+
         static void Publish(string values)
         {
             Run("HardwareMonitorService.exe", values);
@@ -47,8 +49,9 @@ namespace HardwareMonitor.Tests
             using (Process process = Start("GetCpuStatus.exe", ""))
             {
                 List<string> lines = new List<string>();
-                while (lines.Count < 6 || lines[lines.Count - 6] != "Get CPU Usage from shared memory:")
-                    lines.Add(process.StandardOutput.ReadLine());
+                string read;
+                while ((lines.Count < 6 || lines[lines.Count - 6] != "Get CPU Usage from shared memory:") && (read = process.StandardOutput.ReadLine()) != null)
+                    lines.Add(read);
                 process.Kill();
 
                 Assert.Contains(lines, line => line.StartsWith("cpu usage of core 0 = "));
@@ -84,12 +87,11 @@ namespace HardwareMonitor.Tests
         public void AlertExamplePrintsAnEntryPerItemAndSetsTheLocalRelay()
         {
             int drives = DriveInfo.GetDrives().Length;
-            int adapters = Directory.GetDirectories("/sys/class/net").Count(d => Directory.Exists(d + "/device"));
 
             string[] lines = Run("AlertExample.exe");
 
             Assert.Equal(new[] { "CPU Usage", "CPU Temperature", "Memory Usage" }
-                .Concat(Enumerable.Repeat("Disk Usage", drives)).Concat(Enumerable.Repeat("Network Connection", adapters))
+                .Concat(Enumerable.Repeat("Disk Usage", drives)).Concat(Enumerable.Repeat("Network Connection", PhysicalAdapters))
                 .Concat(new[] { "Mainboard Temperature Alert", "Mainboard Power Alert" }), lines.Where(l => l.Contains(" | ")).Select(l => l.Substring(0, 28).Trim()));
             Assert.Equal(new[] { "Relay of DA-820 set to 0", "Relay of DA-820 set to 1" }, lines.Where(l => l.StartsWith("Relay")));
         }
@@ -137,7 +139,7 @@ namespace HardwareMonitor.Tests
 
             Alert.PrepareNetworkAlertSetting(network, ref list);
 
-            Assert.Equal(Directory.GetDirectories("/sys/class/net").Count(d => Directory.Exists(d + "/device")), list.Count);
+            Assert.Equal(PhysicalAdapters, list.Count);
             for (int i = 0; i < list.Count && i < 4; i++)
             {
                 Assert.Equal("Network Connection", list[i].itemName);

@@ -19,7 +19,7 @@ namespace HardwareMonitor
             if (!File.Exists(path))
                 return null;
 
-            List<string> lines = new List<string>(File.ReadAllLines(path));
+            string[] lines = File.ReadAllLines(path);
             int insertAt;
             int index = FindKey(lines, section, key, out insertAt);
             if (index < 0)
@@ -55,7 +55,7 @@ namespace HardwareMonitor
         /// Returns the line of the key in the section, or -1. insertAt is the line after the
         /// section's last non-blank line, or -1 when there is no such section.
         /// </summary>
-        private static int FindKey(List<string> lines, string section, string key, out int insertAt)
+        private static int FindKey(IList<string> lines, string section, string key, out int insertAt)
         {
             bool inSection = false;
             insertAt = -1;
