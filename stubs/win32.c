@@ -14,66 +14,61 @@
 #include <sys/stat.h>
 #include <unistd.h>
 
-#define MAX_MAPPINGS 64
 #define MAX_VIEWS 64
+#define FILE_MAP_WRITE 2
 
-/* A handle is its mapping's index plus one. The readers never close a handle, so a name that
- * is opened again gets the handle it had. */
-static struct { char name[256]; int fd; } mappings[MAX_MAPPINGS];
-static int mapping_count;
 static struct { void *address; size_t length; } views[MAX_VIEWS];
 
+/* A handle is the segment's file descriptor plus one, so that NULL stays the failure. Each open
+ * gives a new handle, which CloseHandle releases. */
 static void *open_mapping(const char *name, int flags, off_t size)
 {
     char path[260];
     struct stat st;
-    int i;
+    int fd;
 
-    if (name == NULL || strlen(name) >= sizeof mappings[0].name)
+    if (name == NULL || strlen(name) >= sizeof path - 1)
         return NULL;
-    for (i = 0; i < mapping_count && strcmp(mappings[i].name, name) != 0; i++)
-        ;
-    if (i == mapping_count) {
-        if (i == MAX_MAPPINGS)
-            return NULL;
-        snprintf(path, sizeof path, "/%s", name);
-        mappings[i].fd = shm_open(path, O_RDWR | flags, 0666);
-        if (mappings[i].fd < 0)
-            return NULL;
-        strcpy(mappings[i].name, name);
-        mapping_count++;
-    }
-    if (fstat(mappings[i].fd, &st) == 0 && st.st_size < size)
-        ftruncate(mappings[i].fd, size);
-    return (void *)(intptr_t)(i + 1);
+    snprintf(path, sizeof path, "/%s", name);
+    fd = shm_open(path, flags, 0666);
+    if (fd < 0)
+        return NULL;
+    if (fstat(fd, &st) == 0 && st.st_size < size)
+        ftruncate(fd, size);
+    return (void *)(intptr_t)(fd + 1);
 }
 
 void *CreateFileMapping(unsigned int hFile, void *attributes, int protect, int sizeHigh, int sizeLow, const char *name)
 {
-    return open_mapping(name, O_CREAT, ((off_t)sizeHigh << 32) | (unsigned int)sizeLow);
+    return open_mapping(name, O_RDWR | O_CREAT, ((off_t)sizeHigh << 32) | (unsigned int)sizeLow);
 }
 
-/* NULL when nobody created the mapping, as on Windows. */
+/* NULL when nobody created the mapping, as on Windows. Without FILE_MAP_WRITE it is read only. */
 void *OpenFileMapping(int access, int inheritHandle, const char *name)
 {
-    return open_mapping(name, 0, 0);
+    return open_mapping(name, access & FILE_MAP_WRITE ? O_RDWR : O_RDONLY, 0);
+}
+
+int CloseHandle(void *handle)
+{
+    return handle != NULL && close((int)((intptr_t)handle - 1)) == 0;
 }
 
 /* Maps the whole segment. */
 void *MapViewOfFile(void *handle, int access, int offsetHigh, int offsetLow, int bytes)
 {
-    intptr_t i = (intptr_t)handle - 1;
+    int fd = (int)((intptr_t)handle - 1);
     struct stat st;
     void *address;
     int v;
 
-    if (i < 0 || i >= mapping_count || fstat(mappings[i].fd, &st) != 0 || st.st_size == 0)
+    if (handle == NULL || fstat(fd, &st) != 0 || st.st_size == 0)
         return NULL;
     for (v = 0; v < MAX_VIEWS && views[v].address != NULL; v++)
         ;
     if (v == MAX_VIEWS)
         return NULL;
-    address = mmap(NULL, st.st_size, PROT_READ | PROT_WRITE, MAP_SHARED, mappings[i].fd, 0);
+    address = mmap(NULL, st.st_size, access & FILE_MAP_WRITE ? PROT_READ | PROT_WRITE : PROT_READ, MAP_SHARED, fd, 0);
     if (address == MAP_FAILED)
         return NULL;
     views[v].address = address;
@@ -102,14 +97,12 @@ void *LocalFree(void *memory)
     return NULL;
 }
 
-int InitializeSecurityDescriptor(void *descriptor, unsigned int revision)
+/* The descriptor is kept as its text, which LocalFree releases; CreateFileMapping does not
+ * check access, and every segment is open to every user. */
+int ConvertStringSecurityDescriptorToSecurityDescriptor(const char *text, unsigned int revision, void **descriptor, unsigned int *size)
 {
-    return 1;
-}
-
-int SetSecurityDescriptorDacl(void *descriptor, int daclPresent, void *dacl, int daclDefaulted)
-{
-    return 1;
+    *descriptor = strdup(text);
+    return *descriptor != NULL;
 }
 
 typedef struct {

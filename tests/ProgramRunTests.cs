@@ -74,6 +74,9 @@ namespace HardwareMonitor.Tests
         [Fact]
         public void GetMemoryStatusPrintsTotalRamAndThePublishedMemoryStatus()
         {
+            File.Delete(@"/dev/shm/Global\HardwareMonitorMemoryStatus");
+            Assert.Equal(new[] { "Memory total usage0", "Memory total size0", "Memory available size0" }, Run("GetMemoryStatus.exe").Skip(2));
+
             Publish("memory.totalUsageInPercentage=40 memory.totalSizeInMegaBytes=8192 memory.availableSizeInMegaBytes=4915");
             string memTotal = File.ReadAllLines("/proc/meminfo").First(l => l.StartsWith("MemTotal:"));
 
@@ -111,6 +114,25 @@ namespace HardwareMonitor.Tests
             Assert.Equal(new MonitorItem.MXMAINBOARDSTATUS { powerIndicator = 1, temperature = 41, voltage = 12 }, mainboard);
             Assert.Equal(new MonitorItem.MXNETWORKITEMSTATUS { connectionStatus = 1, linkSpeed = 1000 }, network.lanPortStatus[0]);
             Assert.Equal(3, serial.eachPortInUse);
+        }
+
+        [Fact]
+        public void ReadingTheStatusAgainAndAgainLeavesNoMappingOpen()
+        {
+            Publish("");
+            int open = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+
+            for (int i = 0; i < 10; i++)
+            {
+                MonitorItem.MXCPUSTATUS cpu = new MonitorItem.MXCPUSTATUS();
+                SharedMemory.GetCpuStatusFromSharedMemory(ref cpu);
+                MonitorItem.MXDISKSTATUS disk = new MonitorItem.MXDISKSTATUS();
+                SharedMemory.GetDiskStatusFromSharedMemory(ref disk);
+                MonitorItem.MXNETWORKSTATUS network = new MonitorItem.MXNETWORKSTATUS();
+                SharedMemory.GetNetworkStatusFromSharedMemory(ref network);
+            }
+
+            Assert.InRange(Directory.GetFileSystemEntries("/proc/self/fd").Length, 0, open + 5);
         }
 
         [Fact]

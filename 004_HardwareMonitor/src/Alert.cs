@@ -132,8 +132,7 @@ namespace HardwareMonitor
         }
 
         /// <summary>
-        /// SendAlert always returns true. The native call's result is discarded, so a relay failure
-        /// is not reported to the caller.
+        /// SendAlert returns the native call's result, so false tells that the relay was not set.
         /// </summary>
         public static bool SendAlert(StringBuilder deviceName, int relayOutput)
         {
@@ -141,7 +140,7 @@ namespace HardwareMonitor
             Console.WriteLine("SendAlert: relayOutput = {0}", relayOutput);
             // The device name is marshalled as a Unicode string. The native call records its last
             // error, so the error code can be read right after the call.
-            SetRelayOutput(deviceName, relayOutput);
+            result = SetRelayOutput(deviceName, relayOutput);
 
             return result;
         }
@@ -252,11 +251,10 @@ namespace HardwareMonitor
                 // Each disk owns one byte of the packed threshold ints, so drive i reads bits
                 // 8*i..8*i+7 and gets a value in 0..255. For example, with usageThresholdMax =
                 // 0x5A50, drive 0 gets 0x50 = 80 and drive 1 gets 0x5A = 90. An int holds only
-                // four bytes, so a fifth drive shifts by 32, which C# masks to a shift of 0 and so
-                // reads drive 0's byte again.
-                alertSetting.alertItemSetting.minThresholdValue = (diskAlertSettings.usageThresholdMin >> (8 * i)) & 0xFF;
-                alertSetting.alertItemSetting.maxThresholdValue = (diskAlertSettings.usageThresholdMax >> (8 * i)) & 0xFF;
-                alertSetting.alertItemSetting.periodThresholdValue = (diskAlertSettings.usageThresholdPeriod >> (8 * i)) & 0xFF;
+                // four bytes, so a fifth drive and those after it have no byte and get 0.
+                alertSetting.alertItemSetting.minThresholdValue = i < 4 ? (diskAlertSettings.usageThresholdMin >> (8 * i)) & 0xFF : 0;
+                alertSetting.alertItemSetting.maxThresholdValue = i < 4 ? (diskAlertSettings.usageThresholdMax >> (8 * i)) & 0xFF : 0;
+                alertSetting.alertItemSetting.periodThresholdValue = i < 4 ? (diskAlertSettings.usageThresholdPeriod >> (8 * i)) & 0xFF : 0;
                 alertSetting.alertItemSetting.enableLog = (diskAlertSettings.enableUsageLog >> i) & 0x1;
                 alertSettingList.Add(alertSetting);
             }

@@ -5,12 +5,10 @@ using System.Runtime.InteropServices;
 namespace HardwareMonitor {
     public class SharedMemory {
         public void CreateSharedMemory(ref IntPtr hFile, string fileName, int bufSize, ref Win32.SECURITY_ATTRIBUTES securityAttributes) {
-            Win32.SECURITY_DESCRIPTOR securityDescriptor = new Win32.SECURITY_DESCRIPTOR();
-            IntPtr lpSecDes = Marshal.AllocHGlobal(Marshal.SizeOf(securityDescriptor));
+            IntPtr lpSecDes = IntPtr.Zero;
 
-            Marshal.StructureToPtr(securityDescriptor, lpSecDes, true);
-            Win32.InitializeSecurityDescriptor(lpSecDes, 1);	// Initialize with NULL DACL
-            Win32.SetSecurityDescriptorDacl(lpSecDes, true, IntPtr.Zero, false);
+            // SYSTEM and administrators get full access, other signed-in users may only read (4, FILE_MAP_READ)
+            Win32.ConvertStringSecurityDescriptorToSecurityDescriptor("D:(A;;GA;;;SY)(A;;GA;;;BA)(A;;GR;;;AU)", 1, out lpSecDes, IntPtr.Zero);
 
             securityAttributes.nLength = Marshal.SizeOf(securityAttributes);
             securityAttributes.bInheritHandle = false;
@@ -160,42 +158,52 @@ namespace HardwareMonitor {
             if (securityAttributes.lpSecurityDescriptor != IntPtr.Zero) {
                 Win32.LocalFree(securityAttributes.lpSecurityDescriptor);
             }
+            Win32.CloseHandle(hFile);
         }
         public static void GetCpuStatusFromSharedMemory(ref MonitorItem.MXCPUSTATUS cpuStatus) {
             IntPtr hFile = IntPtr.Zero;
             IntPtr sharedMemory = IntPtr.Zero;
             int cpuStatusSize = Marshal.SizeOf(cpuStatus);
 
-            hFile = Win32.OpenFileMapping(31, false, @"Global\HardwareMonitorCpuStatus");
-            sharedMemory = Win32.MapViewOfFile(hFile, 31, 0, 0, cpuStatusSize);
+            hFile = Win32.OpenFileMapping(4, false, @"Global\HardwareMonitorCpuStatus");
+            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, cpuStatusSize);
 
-            cpuStatus = (MonitorItem.MXCPUSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXCPUSTATUS));
+            if (sharedMemory != IntPtr.Zero) {
+                cpuStatus = (MonitorItem.MXCPUSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXCPUSTATUS));
+            }
 
             Win32.UnmapViewOfFile(sharedMemory);
+            Win32.CloseHandle(hFile);
         }
         public static void GetMemoryStatusFromSharedMemory(ref MonitorItem.MXMEMORYSTATUS memoryStatus) {
             IntPtr hFile = IntPtr.Zero;
             IntPtr sharedMemory = IntPtr.Zero;
             int memoryStatusSize = Marshal.SizeOf(memoryStatus);
 
-            hFile = Win32.OpenFileMapping(31, false, @"Global\HardwareMonitorMemoryStatus");
-            sharedMemory = Win32.MapViewOfFile(hFile, 31, 0, 0, memoryStatusSize);
+            hFile = Win32.OpenFileMapping(4, false, @"Global\HardwareMonitorMemoryStatus");
+            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, memoryStatusSize);
 
-            memoryStatus = (MonitorItem.MXMEMORYSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXMEMORYSTATUS));
+            if (sharedMemory != IntPtr.Zero) {
+                memoryStatus = (MonitorItem.MXMEMORYSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXMEMORYSTATUS));
+            }
 
             Win32.UnmapViewOfFile(sharedMemory);
+            Win32.CloseHandle(hFile);
         }
         public static void GetMainboardStatusFromSharedmemory(ref MonitorItem.MXMAINBOARDSTATUS mainboardStatus) {
             IntPtr hFile = IntPtr.Zero;
             IntPtr sharedMemory = IntPtr.Zero;
             int mainboardStatusSize = Marshal.SizeOf(mainboardStatus);
 
-            hFile = Win32.OpenFileMapping(31, false, @"Global\HardwareMonitorMainboardStatus");
-            sharedMemory = Win32.MapViewOfFile(hFile, 31, 0, 0, mainboardStatusSize);
+            hFile = Win32.OpenFileMapping(4, false, @"Global\HardwareMonitorMainboardStatus");
+            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, mainboardStatusSize);
 
-            mainboardStatus = (MonitorItem.MXMAINBOARDSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXMAINBOARDSTATUS));
+            if (sharedMemory != IntPtr.Zero) {
+                mainboardStatus = (MonitorItem.MXMAINBOARDSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXMAINBOARDSTATUS));
+            }
 
             Win32.UnmapViewOfFile(sharedMemory);
+            Win32.CloseHandle(hFile);
         }
         public static void GetDiskStatusFromSharedMemory(ref MonitorItem.MXDISKSTATUS diskStatus) {
             int numberOfDrives = 26;
@@ -207,14 +215,17 @@ namespace HardwareMonitor {
             diskStatus.availableSizeInMegaBytes = 0;
 
             for (int driveIndex = 0; driveIndex < numberOfDrives; driveIndex++) {
-                hFile[driveIndex] = Win32.OpenFileMapping(31, false, string.Format(@"Global\HardwareMonitorDiskStatus{0}", driveIndex));
-                sharedMemory[driveIndex] = Win32.MapViewOfFile(hFile[driveIndex], 31, 0, 0, partitionStatusSize);
+                hFile[driveIndex] = Win32.OpenFileMapping(4, false, string.Format(@"Global\HardwareMonitorDiskStatus{0}", driveIndex));
+                sharedMemory[driveIndex] = Win32.MapViewOfFile(hFile[driveIndex], 4, 0, 0, partitionStatusSize);
 
-                diskStatus.partitionStatus[driveIndex] = (MonitorItem.MXPARTITIONSTATUS)Marshal.PtrToStructure(sharedMemory[driveIndex], typeof(MonitorItem.MXPARTITIONSTATUS));
+                if (sharedMemory[driveIndex] != IntPtr.Zero) {
+                    diskStatus.partitionStatus[driveIndex] = (MonitorItem.MXPARTITIONSTATUS)Marshal.PtrToStructure(sharedMemory[driveIndex], typeof(MonitorItem.MXPARTITIONSTATUS));
+                }
                 diskStatus.totalSizeInMegaBytes += diskStatus.partitionStatus[driveIndex].totalSizeInMegaBytes;
                 diskStatus.availableSizeInMegaBytes += diskStatus.partitionStatus[driveIndex].availableSizeInMegaBytes;
 
                 Win32.UnmapViewOfFile(sharedMemory[driveIndex]);
+                Win32.CloseHandle(hFile[driveIndex]);
             }
             diskStatus.totalUsageInPercentage = diskStatus.totalSizeInMegaBytes == 0 ? 0
                 : (int)((long)(diskStatus.totalSizeInMegaBytes - diskStatus.availableSizeInMegaBytes) * 100 / diskStatus.totalSizeInMegaBytes);
@@ -231,12 +242,15 @@ namespace HardwareMonitor {
             int lanPortStatusSize = Marshal.SizeOf(networkStatus.lanPortStatus[0]);
 
             for (int adapterIndex = 0; adapterIndex < numberOfAdapter; adapterIndex++) {
-                hFile[adapterIndex] = Win32.OpenFileMapping(31, false, string.Format(@"Global\HardwareMonitorNetworkStatus{0}", adapterIndex));
-                sharedMemory[adapterIndex] = Win32.MapViewOfFile(hFile[adapterIndex], 31, 0, 0, lanPortStatusSize);
+                hFile[adapterIndex] = Win32.OpenFileMapping(4, false, string.Format(@"Global\HardwareMonitorNetworkStatus{0}", adapterIndex));
+                sharedMemory[adapterIndex] = Win32.MapViewOfFile(hFile[adapterIndex], 4, 0, 0, lanPortStatusSize);
 
-                networkStatus.lanPortStatus[adapterIndex] = (MonitorItem.MXNETWORKITEMSTATUS)Marshal.PtrToStructure(sharedMemory[adapterIndex], typeof(MonitorItem.MXNETWORKITEMSTATUS));
+                if (sharedMemory[adapterIndex] != IntPtr.Zero) {
+                    networkStatus.lanPortStatus[adapterIndex] = (MonitorItem.MXNETWORKITEMSTATUS)Marshal.PtrToStructure(sharedMemory[adapterIndex], typeof(MonitorItem.MXNETWORKITEMSTATUS));
+                }
 
                 Win32.UnmapViewOfFile(sharedMemory[adapterIndex]);
+                Win32.CloseHandle(hFile[adapterIndex]);
             }
         }
         public static void GetSerialPortStatusFromSharedMemory(ref MonitorItem.MXSERIALSTATUS serialPortStatus) {
@@ -244,12 +258,15 @@ namespace HardwareMonitor {
             IntPtr sharedMemory = IntPtr.Zero;
             int memoryStatusSize = Marshal.SizeOf(serialPortStatus);
 
-            hFile = Win32.OpenFileMapping(31, false, @"Global\HardwareMonitorSerialStatus");
-            sharedMemory = Win32.MapViewOfFile(hFile, 31, 0, 0, memoryStatusSize);
+            hFile = Win32.OpenFileMapping(4, false, @"Global\HardwareMonitorSerialStatus");
+            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, memoryStatusSize);
 
-            serialPortStatus = (MonitorItem.MXSERIALSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXSERIALSTATUS));
+            if (sharedMemory != IntPtr.Zero) {
+                serialPortStatus = (MonitorItem.MXSERIALSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXSERIALSTATUS));
+            }
 
             Win32.UnmapViewOfFile(sharedMemory);
+            Win32.CloseHandle(hFile);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace HardwareMonitor {
                 processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
                 try {
-                    Process.Start(processStartInfo);
+                    Process.Start(processStartInfo)?.Dispose();
                 }
                 catch {
                     Console.WriteLine("ExecuteProgram fail");
