@@ -116,9 +116,10 @@ namespace HardwareMonitorDemo
 
         private void btnStart_Click(object sender, RoutedEventArgs e)
         {
-            double threshold;
-            // Only 0 to 100 is accepted, the same range as the gauge scale.
-            if (double.TryParse(UsageThreshold.Text, out threshold) && (threshold <= 100) && (threshold >= 0))
+            int threshold;
+            // Only whole numbers from 0 to 100 are accepted, the same range as the gauge scale: the
+            // timer and ConfigFile read the threshold as an int.
+            if (int.TryParse(UsageThreshold.Text, out threshold) && (threshold <= 100) && (threshold >= 0))
             {
                 string filename = null;
                 bool appFound = false;
@@ -233,8 +234,13 @@ namespace HardwareMonitorDemo
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                service.Dispose();
             }
         }
 
