@@ -13,7 +13,7 @@ namespace GetDiskStatus
 
             // Integer division truncates to whole gigabytes, so 500,107,862,016 bytes prints as
             // 465GB. The -1 not-found result prints as 0GB.
-            Console.WriteLine("Total disk size: {0}GB", GetTotalFreeSpace("C:\\")/1024/1024/1024);
+            Console.WriteLine("Total disk size: {0}GB", GetTotalSize("C:\\")/1024/1024/1024);
             Console.WriteLine("Total available size: {0}GB", GetTotalAvailableSpace("C:\\")/1024/1024/1024);
 
             GetDiskStatusFromSharedMemory();
@@ -93,7 +93,7 @@ namespace GetDiskStatus
             }
         }
 
-        static long GetTotalFreeSpace(string driveName)
+        static long GetTotalSize(string driveName)
         {
             foreach (DriveInfo d in DriveInfo.GetDrives())
             {

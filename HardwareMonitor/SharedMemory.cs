@@ -256,10 +256,10 @@ namespace HardwareMonitor {
         public static void GetSerialPortStatusFromSharedMemory(ref MonitorItem.MXSERIALSTATUS serialPortStatus) {
             IntPtr hFile = IntPtr.Zero;
             IntPtr sharedMemory = IntPtr.Zero;
-            int memoryStatusSize = Marshal.SizeOf(serialPortStatus);
+            int serialPortStatusSize = Marshal.SizeOf(serialPortStatus);
 
             hFile = Win32.OpenFileMapping(4, false, @"Global\HardwareMonitorSerialStatus");
-            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, memoryStatusSize);
+            sharedMemory = Win32.MapViewOfFile(hFile, 4, 0, 0, serialPortStatusSize);
 
             if (sharedMemory != IntPtr.Zero) {
                 serialPortStatus = (MonitorItem.MXSERIALSTATUS)Marshal.PtrToStructure(sharedMemory, typeof(MonitorItem.MXSERIALSTATUS));
