@@ -136,13 +136,10 @@ namespace HardwareMonitor
         /// </summary>
         public static bool SendAlert(StringBuilder deviceName, int relayOutput)
         {
-            bool result = true;
             Console.WriteLine("SendAlert: relayOutput = {0}", relayOutput);
             // The device name is marshalled as a Unicode string. The native call records its last
             // error, so the error code can be read right after the call.
-            result = SetRelayOutput(deviceName, relayOutput);
-
-            return result;
+            return SetRelayOutput(deviceName, relayOutput);
         }
 
         /// <summary>

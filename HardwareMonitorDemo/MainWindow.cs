@@ -67,9 +67,9 @@ namespace HardwareMonitorDemo
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            MonitorItem.MXCPUSTATUS pCs = new MonitorItem.MXCPUSTATUS(); 
-            SharedMemory.GetCpuStatusFromSharedMemory(ref pCs);
-            cpuUsageGaugeValue.Value = Convert.ToInt32(pCs.averageUsageInPercentage.ToString());
+            MonitorItem.MXCPUSTATUS cpuStatus = new MonitorItem.MXCPUSTATUS(); 
+            SharedMemory.GetCpuStatusFromSharedMemory(ref cpuStatus);
+            cpuUsageGaugeValue.Value = cpuStatus.averageUsageInPercentage;
 
             // The counter only advances while a run is active (Start disabled). The timer ticks
             // every second, so the counter equals the seconds the load has stayed above the limit.
@@ -251,17 +251,17 @@ namespace HardwareMonitorDemo
          * */
         public void PerformAlertOutput(string deviceName, int relayOutput)
         {
-            int result = 0;
+            int alertOutputType = 0;
             string fileName = string.Empty;
             string arguments = string.Empty;
 
-            result = Convert.ToInt32(setupIni.IniReadValue(deviceName.ToString(), "AlertOutputType", "DeviceProfile.ini"));
+            alertOutputType = Convert.ToInt32(setupIni.IniReadValue(deviceName, "AlertOutputType", "DeviceProfile.ini"));
 
             Alert alert = new Alert();
 
             // Any AlertOutputType other than 0, 1 or 2 does nothing. relayOutput 0 starts the
             // alert and 1 stops it.
-            switch (result)
+            switch (alertOutputType)
             {
                 case 0:
                     if (relayOutput == 0)
